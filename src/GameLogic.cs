@@ -178,7 +178,7 @@ namespace Jalletro
         public void LoadContent(ContentManager content)
         {
             mTitleObj = new VectorObj(mWorld);
-            mTitleObj.LoadFromAsc("Content\\Title.asc");
+            mTitleObj.LoadFromAsc(System.IO.Path.Combine("Content", "Title.asc"));
             mTitleObj.Scale = 5.0f;
 
             

@@ -320,9 +320,11 @@ namespace Jalletro
                     // Only the transition is recorded here; Update starts the outro on the next
                     // idle frame.
                     mTransition = mMenuList[mSelection].mTransition;
-                    if (mMenuList[mSelection].mTransition == Transition.Game || mMenuList[mSelection].mTransition == Transition.Tutorial)
+                    if (mMenuList[mSelection].mTransition == Transition.Game || mMenuList[mSelection].mTransition == Transition.Tutorial ||
+                        mMenuList[mSelection].mTransition == Transition.UnlockGame)
                     {
-                        // The pressing controller becomes the master pad for play and tutorial.
+                        // The pressing controller becomes the master pad for play, tutorial and
+                        // unlock.
                         mWorld.GameLogic.SetMasterIndex(playerIndex);
                     }
                     mWorld.PlaySound(World.Sound.Chime);

@@ -67,6 +67,13 @@ namespace Jalletro
             mFont = content.Load<SpriteFont>("Linds");
 		}
 		/// <summary>
+		/// Draws the text centred on the position.
+		/// </summary>
+		public void DrawText(string text, Vector2 position, Color color, float scale)
+		{
+			DrawText(text, position, color, scale, true);
+		}
+		/// <summary>
 		/// Maps a point in the 852x480 virtual space to the back buffer, shrinking it toward the
 		/// centre by 5% to match the projection margin used for lines.
 		/// </summary>

@@ -148,7 +148,7 @@ namespace Jalletro
 				if (type == CollisionType.Shield)
 					mWorld.StatsAddPoints( sShieldPoints );
 
-				if (type == CollisionType.Enemy)
+				if (type == CollisionType.UserShot)
 				{
 					mWorld.StatsAddPoints( sPoints );
 					mWorld.StatsAddHit();

@@ -190,9 +190,9 @@ namespace Jalletro
 
         public void PlayIGMusic()
         {
-            // Picks a random starting track; the bounds passed cover every index of the list,
-            // assuming the upper bound is inclusive.
-            mCurrentTrack = GameSys.Instance.GetRandom(0,mIGSongs.Count - 1);
+            // Picks a random starting track; the upper bound is exclusive, so every index of the
+            // list can be drawn.
+            mCurrentTrack = GameSys.Instance.GetRandom(0,mIGSongs.Count);
             mMusicState = MusicState.IGMusic;
             PlaySong(mIGSongs[mCurrentTrack]);
             // Overrides the saved music level with a fixed in-game volume.
@@ -618,7 +618,7 @@ namespace Jalletro
         public Vector2 GetRandomEdgeBoundPosDet()
         {
             // Edge 0 to 3 picks left, right, top or bottom, then a random point along that edge.
-            int edge = GameSys.Instance.GetRandomDet(0, 3);
+            int edge = GameSys.Instance.GetRandomDet(0, 4);
             Vector2 p1 = new Vector2();
             Vector2 p2 = new Vector2();
             switch (edge)
