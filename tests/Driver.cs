@@ -5,6 +5,7 @@ using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
+using Highscores;
 using Xunit;
 
 // The game and the stand-in keep process-wide state (pads, gamers, media player, storage folder).
@@ -47,6 +48,32 @@ namespace Jalletro.Tests
             Until(game, () => Gamer.SignedInGamers.Count > 0);
             Frames(game, 10);
             return game;
+        }
+
+        public static Game1 StartPlaying(string storage = null)
+        {
+            Game1 game = StartAtMenu(storage);
+            Press(game, "a");
+            UntilShown(game, "Get Ready");
+            Until(game, () => World(game).GameLogic.State == GameLogic.GameState.LevelPlay);
+            Frames(game, 1);
+            return game;
+        }
+
+        /// <summary>
+        /// Every enemy that can be destroyed takes a shot, as if it had been hit.
+        /// </summary>
+        public static void ShootAllEnemies(World world)
+        {
+            foreach (Entity enemy in Enumerable.Range(0, world.GetEntityCount()).Select(world.GetEntity).Where(e => e.IsDestructableEnemy()).ToList())
+            {
+                enemy.OnCollision(world.GetUserShip(), enemy.Position, Entity.CollisionType.UserShot);
+            }
+        }
+
+        public static HighscoreComponent HighscoreComponentOf(Game1 game)
+        {
+            return HighscoreComponent.Find<IGameComponent>(game.Components, component => component is HighscoreComponent) as HighscoreComponent;
         }
 
         public static World World(Game1 game)

@@ -54,16 +54,6 @@ namespace Jalletro.Tests
             Assert.Contains(Gamer.SignedInGamers, gamer => gamer.PlayerIndex == PlayerIndex.Two);
         }
 
-        static Game1 StartPlaying(string storage = null)
-        {
-            Game1 game = StartAtMenu(storage);
-            Press(game, "a");
-            UntilShown(game, "Get Ready");
-            Until(game, () => World(game).GameLogic.State == GameLogic.GameState.LevelPlay);
-            Frames(game, 1);
-            return game;
-        }
-
         [Fact]
         public void PlayMovesTheShipShootsAndScores()
         {
@@ -99,17 +89,6 @@ namespace Jalletro.Tests
             Frames(game, 120);
             Assert.True(ship.Position.X < rightMost);
             Assert.True(ship.Position.X < world.GetBorderInfo(World.Border.Right));
-        }
-
-        /// <summary>
-        /// Every enemy that can be destroyed takes a shot, as if it had been hit.
-        /// </summary>
-        static void ShootAllEnemies(World world)
-        {
-            foreach (Entity enemy in Enumerable.Range(0, world.GetEntityCount()).Select(world.GetEntity).Where(e => e.IsDestructableEnemy()).ToList())
-            {
-                enemy.OnCollision(world.GetUserShip(), enemy.Position, Entity.CollisionType.UserShot);
-            }
         }
 
         [Fact]
@@ -236,20 +215,15 @@ namespace Jalletro.Tests
             }
         }
 
-        static HighscoreComponent Highscores(Game1 game)
-        {
-            return HighscoreComponent.Find<IGameComponent>(game.Components, component => component is HighscoreComponent) as HighscoreComponent;
-        }
-
         [Fact]
         public void HighscoresListBestFirstScrollAndSwitchToLocal()
         {
             using Game1 game = StartAtMenu();
             string me = Environment.UserName;
             Gamer.SignedInGamers.Add(new SignedInGamer("Rival", PlayerIndex.Two, false));
-            Highscores(game).SetNewScore(PlayerIndex.One, 12345, "");
-            Highscores(game).SetNewScore(PlayerIndex.Two, 20000, "");
-            Highscores(game).SetNewScore(PlayerIndex.One, 500, "");
+            HighscoreComponentOf(game).SetNewScore(PlayerIndex.One, 12345, "");
+            HighscoreComponentOf(game).SetNewScore(PlayerIndex.Two, 20000, "");
+            HighscoreComponentOf(game).SetNewScore(PlayerIndex.One, 500, "");
             Press(game, "down");
             Press(game, "a");
             UntilShown(game, "(B) Back");
