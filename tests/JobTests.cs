@@ -36,7 +36,7 @@ namespace Jalletro.Tests
         {
             using Game1 game = StartAtMenu();
             GamePad.SetState(PlayerIndex.Two, new GamePadState { IsConnected = true });
-            Press(game, "a", PlayerIndex.Two);
+            Choose(game, 5, PlayerIndex.Two);
             UntilShown(game, "Controller two is not signed in");
             Assert.Equal(new[] { "Controller two is not signed in", "Would you like to sign in?", "Ok", "Cancel" }, Strings(game));
             Frames(game, 60);
@@ -302,13 +302,13 @@ namespace Jalletro.Tests
             UntilShown(game, "Start");
         }
 
-        static void Choose(Game1 game, int row)
+        static void Choose(Game1 game, int row, PlayerIndex pad = PlayerIndex.One)
         {
             for (int i = 0; i < row; i++)
             {
-                Press(game, "down");
+                Press(game, "down", pad);
             }
-            Press(game, "a");
+            Press(game, "a", pad);
         }
 
         [Fact]

@@ -190,5 +190,26 @@ namespace Jalletro.Tests
                 Assert.Equal(!trial, Strings(game).Any(line => line.StartsWith("Bonus")));
             }
         }
+
+        [Fact]
+        public void ShotEnemiesScoreTheirPointsAndShieldedOnesLess()
+        {
+            using Game1 game = StartPlaying();
+            World world = World(game);
+            world.Score = 0;
+            BlackHoleEnemy blackHole = new BlackHoleEnemy(world);
+            // A black hole dodges up to three shots behind a one-second shield.
+            for (int shot = 0; shot < 4 && world.Score == 0; shot++)
+            {
+                blackHole.OnCollision(world.GetUserShip(), blackHole.Position, Entity.CollisionType.UserShot);
+                blackHole.Update(1.1f);
+            }
+            Assert.Equal(2000, world.Score);
+            CircleEnemy circle = new CircleEnemy(world);
+            circle.OnCollision(world.GetUserShip(), circle.Position, Entity.CollisionType.Shield);
+            circle.OnCollision(world.GetUserShip(), circle.Position, Entity.CollisionType.UserShot);
+            Assert.Equal(2020, world.Score);
+            Assert.Equal(1, world.EnemyHit);
+        }
     }
 }
