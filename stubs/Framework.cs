@@ -183,7 +183,7 @@ namespace Microsoft.Xna.Framework
 		/// </summary>
 		public void Run()
 		{
-			bool terminal = !Console.IsInputRedirected && !Console.IsOutputRedirected;
+			bool terminal = !Console.IsInputRedirected;
 			bool keyRead = false;
 			string lastTexts = null;
 			DateTime nextFrame = DateTime.Now;
