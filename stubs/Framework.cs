@@ -253,7 +253,7 @@ namespace Microsoft.Xna.Framework
 
 		protected virtual void Update(GameTime gameTime)
 		{
-			foreach (GameComponent component in Components.OfType<GameComponent>().ToList())
+			foreach (GameComponent component in Components.OfType<GameComponent>())
 			{
 				component.Update(gameTime);
 			}
