@@ -132,9 +132,7 @@ namespace Jalletro
             Rectangle screenRectangle = new Rectangle(mGraphics.GraphicsDevice.Viewport.X, mGraphics.GraphicsDevice.Viewport.Y, mGraphics.GraphicsDevice.Viewport.Width, mGraphics.GraphicsDevice.Viewport.Height);
 
             spriteBatch.Begin();
-            // The Black tint multiplies every texel to black, so the buffer's colours do not show
-            // through.
-            spriteBatch.Draw(mBGTexture, screenRectangle, Color.Black);
+            spriteBatch.Draw(mBGTexture, screenRectangle, Color.White);
             spriteBatch.End();
 
             // The texture is unbound so it can be written by SetData in the next frame.

@@ -299,8 +299,8 @@ namespace Jalletro
            
             
             // Big boxes are topped up every frame, not per wave, so a destroyed one returns at
-            // once. Both checks past wave 4 and wave 12 test for exactly 1, so at most 2 exist at
-            // a time.
+            // once. Each threshold adds one when exactly the previous number exist, so up to 3
+            // exist at a time past wave 12.
             if (mWave > 1)
             {
                 if (mWorld.GetEntityCount(new BigBoxEnemy(mWorld)) == 0)
@@ -321,7 +321,7 @@ namespace Jalletro
             }
             if (mWave > 12)
             {
-                if (mWorld.GetEntityCount(new BigBoxEnemy(mWorld)) == 1)
+                if (mWorld.GetEntityCount(new BigBoxEnemy(mWorld)) == 2)
                 {
                     BigBoxEnemy bigBox;
                     bigBox = new BigBoxEnemy(mWorld);
@@ -574,7 +574,7 @@ namespace Jalletro
                 if (Gamer.SignedInGamers.Count > 0)
                 {
                     // In play, only the master pad drives the ship. GetSignedInGamer throws if the
-                    // master is not signed in, and the empty catch drops that frame's input.
+                    // master is not signed in, and the game pauses until the master signs in again.
                     if (IsInGame() || IsTutorial())
                     {
                         try
@@ -588,6 +588,7 @@ namespace Jalletro
                         }
                         catch
                         {
+                            PauseGame();
                         }
                     }
                     else

@@ -88,10 +88,10 @@ namespace Jalletro
             
 			Vector2 halfScreenRes = new Vector2(mScreenResolution.X / 2.0f, mScreenResolution.Y / 2.0f);
 
-			// Scaling about the centre keeps text aligned with lines: a point at x=0 moves to
-			// 21.3, about where the -5% margin projection places it.
+			// Scaling about the centre by the projection's shrink keeps text aligned with lines: a
+			// point at x=0 moves to 38.7, where the -5% margin projection places it.
 			position -= halfScreenRes;
-			position *= 0.95f;
+			position *= 1.0f / (1.0f + 2.0f * safePercent);
 			position += halfScreenRes;
 
 			scale *= 0.95f;
@@ -154,9 +154,7 @@ namespace Jalletro
 			foreach (EffectPass pass in mBasicEffect.CurrentTechnique.Passes)
 			{
 				pass.Begin();
-				// Color.A is a byte, so this compares against 1 and not against full opacity;
-				// blending is turned on for almost every colour.
-				if (color.A != 1.0f)
+				if (color.A != 255)
 				{
 					mGraphicsMan.GraphicsDevice.RenderState.AlphaBlendEnable = true;
 				}				

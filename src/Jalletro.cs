@@ -48,9 +48,8 @@ namespace Jalletro
 
         public void Update(GameTime time)
         {
-            // Milliseconds is only the millisecond part of the elapsed TimeSpan, so a frame of one
-            // second or longer loses its whole seconds.
-            float elapsedTimeInMs = (float)time.ElapsedGameTime.Milliseconds;
+            // Whole milliseconds of the elapsed time, its whole seconds included.
+            float elapsedTimeInMs = (float)System.Math.Floor(time.ElapsedGameTime.TotalMilliseconds);
             float elapsedTimeInSeconds = elapsedTimeInMs / 1000;            
             float elapsedTime = elapsedTimeInSeconds;
 

@@ -348,6 +348,7 @@ namespace Jalletro
                         mFilter = true;
                     }
                     UpdateScores(mFilter);
+                    mSelection = 0;
                     mState = State.Intro;
                     mBuildTime = 0.0f;
                 }

@@ -148,7 +148,7 @@ namespace Jalletro
 
 				// A strip of n vertices holds n-2 triangles; with culling off, side order does not
 				// matter.
-				dev.DrawUserPrimitives<VertexPositionColor>( PrimitiveType.TriangleStrip, mVertList, 0, mPrimCount-2 );
+				dev.DrawUserPrimitives<VertexPositionColor>( PrimitiveType.TriangleStrip, mVertList, mOffsetIdx, mPrimCount-2 );
 				
 			}
 		}

@@ -58,8 +58,10 @@ namespace Jalletro
 
             public void Lock(Dir dir)
             {
-                // Remembering the last locked direction lets repeat detect an unchanged hold.
+                // Remembering the last locked direction lets repeat detect an unchanged hold; the
+                // others are released, so turning back to one fires it again.
                 mPrevDir = dir;
+                UnLockDir();
                 mLockDir[(int)dir] = true;
             }
 

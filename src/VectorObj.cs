@@ -115,6 +115,7 @@ namespace Jalletro
             {
 
             }
+            text.Close();
 
             if (geom.GetGeomCount() > 0)
             {

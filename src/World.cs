@@ -172,8 +172,7 @@ namespace Jalletro
                 MediaPlayer.State == MediaState.Stopped)
             {
                 PlaySong(mTitleMusic);
-                // Title music plays at full volume regardless of the saved music level.
-                MediaPlayer.Volume = 1.0f;
+                UpdateSoundLevels();
                 mMusicState = MusicState.MainMenuMusic;
             }
         }
@@ -195,8 +194,7 @@ namespace Jalletro
             mCurrentTrack = GameSys.Instance.GetRandom(0,mIGSongs.Count);
             mMusicState = MusicState.IGMusic;
             PlaySong(mIGSongs[mCurrentTrack]);
-            // Overrides the saved music level with a fixed in-game volume.
-            MediaPlayer.Volume = 0.8f;
+            UpdateSoundLevels();
         }
 
          private void MediaStateChanged(object sender,

@@ -26,6 +26,7 @@ namespace Jalletro
             float ysegment = spacing / 2.0f;
 
             int counter = 0;
+            DrawLineBoltBegin(seed);
             while (y - start.Y < end.Y - start.Y)
             {
                 if (counter++ % 2 == 0)
@@ -53,7 +54,8 @@ namespace Jalletro
         /// <summary>
         /// Points are placed every 360 / segments degrees using integer division, so segments must
         /// be between 1 and 360. For example, 15 gives 24° steps and 15 points, and 7 gives 51°
-        /// steps and 8 points. The angle runs from +Y, with sin giving X.
+        /// steps and 8 points; the line then returns to the first. The angle runs from +Y, with sin
+        /// giving X.
         /// </summary>
         public static void DrawCircleBolt(GfxMan mGfxMan, Vector2 circleCenter, float circleRadius, float width, Color color, float spacing, float radius, int seed, int segments)
         {
@@ -65,6 +67,7 @@ namespace Jalletro
                     (float)circleRadius * (float)Math.Cos((double)i * Math.PI / 180.0));
                 points.Add(circlePos + circleCenter);
             }
+            points.Add(points[0]);
             mGfxMan.DrawLineConnected(points, width, color);
         }
 
@@ -109,7 +112,7 @@ namespace Jalletro
         }
 
         /// <summary>
-        /// Same as DrawLineBolt, but each interior point is pushed exactly radius away from the
+        /// Same as DrawLineBolt: each interior point is pushed exactly radius away from the
         /// straight line, at a random angle over the whole turn.
         /// </summary>
         public static void DrawLineBoltFixed(GfxMan mGfxMan, Vector2 start, Vector2 end, float width, Color color, float spacing, float radius)
@@ -153,9 +156,8 @@ namespace Jalletro
 
         private static Vector2 GetRandomInRadius(float radius)
         {
-            // The random value is used directly as the angle in radians, without the 2π scale used
-            // in GetRandomInRadiusFixed. The length is still exactly radius.
-            float r = GameSys.Instance.GetRandomF();
+            // Scaling by 2π spreads the angle over a full turn. The length is exactly radius.
+            float r = (float)(GameSys.Instance.GetRandomF() * Math.PI * 2);
             Vector2 v = new Vector2((float)Math.Sin((double)r), (float)Math.Cos((double)r));
 
             v = v * radius;

@@ -26,10 +26,6 @@ namespace Jalletro.Tests
 
         public static Game1 Start(string storage = null)
         {
-            // VectorObj.LoadFromAsc leaves the title file open; a game of its own process closes
-            // it on exit, here the collector does before the next game loads it.
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
             Environment.SetEnvironmentVariable("XNA_STORAGE", storage ?? NewStorage());
             Gamer.SignedInGamers.Clear();
             Guide.SimulateTrialMode = true;

@@ -212,6 +212,12 @@ namespace Jalletro.Tests
             {
                 Assert.Equal(10, World(game).MusicLevel);
                 Assert.Equal(90, World(game).SoundLevel);
+                // The loaded music level holds when the title song starts over and in play.
+                Frames(game, 200);
+                Assert.Equal(0.1f, MediaPlayer.Volume);
+                Press(game, "a");
+                Until(game, () => World(game).GameLogic.State == GameLogic.GameState.LevelInit);
+                Assert.Equal(0.1f, MediaPlayer.Volume);
             }
         }
 
@@ -377,7 +383,7 @@ namespace Jalletro.Tests
             Until(game, () => World(game).GameLogic.State == GameLogic.GameState.LevelInit);
             int first = Array.IndexOf(gameSongs, MediaPlayer.ActiveSong.Name);
             Assert.True(first >= 0);
-            Assert.Equal(0.8f, MediaPlayer.Volume);
+            Assert.Equal(1.0f, MediaPlayer.Volume);
             Frames(game, 200);
             Assert.Equal(gameSongs[(first + 1) % 4], MediaPlayer.ActiveSong.Name);
             Assert.Equal(MediaState.Playing, MediaPlayer.State);

@@ -138,6 +138,14 @@ namespace Jalletro.Tests
             menu.Hold(new JoyPadState(), 1);
             menu.Hold(down, 1);
             Assert.Equal(10, menu.Events.Count);
+
+            // Turning from the held direction to another and back, with no centre between, fires
+            // each turn at once.
+            menu.UnlockControls();
+            menu.Events.Clear();
+            menu.Hold(new JoyPadState { LeftStickPos = new Vector2(0, -1) }, 1);
+            menu.Hold(down, 1);
+            Assert.Equal(new[] { "Up", "Down" }, menu.Events);
         }
 
         static void SpawnWave(GameLogic logic)
