@@ -332,7 +332,7 @@ namespace Jalletro
             if (!mSettingsLoaded)
             {
                 HighscoreComponent hsc = HighscoreComponent.Find<IGameComponent>(GameLogic.BaseGame.Game1.Components, FilterHighscore) as HighscoreComponent;
-                StorageDevice device = hsc.HackGetStorageContainer();
+                StorageDevice device = hsc.GetStorageDevice();
 
                 if (device != null)
                 {

@@ -18,7 +18,7 @@ namespace Jalletro
         {
             mTransition = Transition.None;
             mBuildTimeSpeed = 1.5f;
-            e_State = State.Intro;
+            mState = State.Intro;
             mMenuList = new List<string>();
             if (fromPause)
                 mMenuList.Add("Return To Pause");
@@ -47,7 +47,7 @@ namespace Jalletro
         /// </summary>
         public override void Update(float elapsedTime)
         {
-            if (e_State == State.Intro)
+            if (mState == State.Intro)
             {
                 // At 1.5 per second the intro takes about 0.67 s. mBuildTime may overshoot 1 for
                 // one frame before it is clamped to exactly 1.
@@ -56,17 +56,17 @@ namespace Jalletro
                 else
                 {
                     mBuildTime = 1.0f;
-                    e_State = State.Idle;
+                    mState = State.Idle;
                 }
             }
 
-            if (e_State == State.Idle)
+            if (mState == State.Idle)
             {
                 if (mTransition != Transition.None)
-                    e_State = State.Outro;
+                    mState = State.Outro;
             }
 
-            if (e_State == State.Outro)
+            if (mState == State.Outro)
             {
                 if (mBuildTime > 0.0f)
                     mBuildTime -= mBuildTimeSpeed * elapsedTime;
@@ -78,10 +78,10 @@ namespace Jalletro
                     // A HighscoreComponent must be registered, because its result is used without
                     // a check. Settings are saved only when a storage device is available.
                     Highscores.HighscoreComponent hc = Highscores.HighscoreComponent.Find<Microsoft.Xna.Framework.IGameComponent>(mWorld.GameLogic.BaseGame.Game1.Components, FilterHighscore) as Highscores.HighscoreComponent;
-                    Microsoft.Xna.Framework.Storage.StorageDevice sc = hc.HackGetStorageContainer();
+                    Microsoft.Xna.Framework.Storage.StorageDevice device = hc.GetStorageDevice();
 
-                    if (sc != null)
-                        mWorld.SaveOptions(sc);
+                    if (device != null)
+                        mWorld.SaveOptions(device);
 
                     MediaPlayer.IsVisualizationEnabled = false;
 
@@ -164,8 +164,8 @@ namespace Jalletro
 
                 if ((i % 2) == 1)
                 {
-                    float ysep2 = 400.0f;
-                    float dest = sDestX - ysep2;
+                    float outside = 400.0f;
+                    float dest = sDestX - outside;
 
                     float destY = sDestY;
                     offset = Vector2.Lerp(new Vector2(dest, destY), new Vector2(sDestX, sDestY), mBuildTime);
@@ -289,7 +289,7 @@ namespace Jalletro
         {
             // Input is accepted only while Idle. B leaves from any row, but A leaves only from the
             // Return row. Setting mTransition starts the outro on the next Update.
-            if (e_State == State.Idle)
+            if (mState == State.Idle)
                 if (button == Button.ButtonB || (button == Button.ButtonA && mSelection == 0))
                 {
                     mWorld.PlaySound(World.Sound.Chime);
@@ -300,7 +300,7 @@ namespace Jalletro
 
         protected override void OnDir(Dir dir)
         {
-            if (e_State == State.Idle)
+            if (mState == State.Idle)
             {
                 switch (dir)
                 {
@@ -379,7 +379,7 @@ namespace Jalletro
         //speed we build the menus
         private float mBuildTimeSpeed;
         //state of our options
-        private State e_State;
+        private State mState;
         //the transition we'll be making, defaults to none
         public Transition mTransition;
 

@@ -48,7 +48,7 @@ namespace Jalletro.Tests
             using Game1 game = Start(Path.Combine(file, "storage"));
             Frames(game, 3);
             World world = World(game);
-            Assert.Null(HighscoreComponentOf(game).HackGetStorageContainer());
+            Assert.Null(HighscoreComponentOf(game).GetStorageDevice());
             Assert.True(world.SettingsLoadedComplete);
             Assert.Equal(100, world.MusicLevel);
             Assert.Equal(100, world.SoundLevel);

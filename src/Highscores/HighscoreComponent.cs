@@ -94,7 +94,7 @@ namespace Highscores
         /// <summary>
         /// The storage device, or null while none has been had.
         /// </summary>
-        public StorageDevice HackGetStorageContainer()
+        public StorageDevice GetStorageDevice()
         {
             return mDevice;
         }
