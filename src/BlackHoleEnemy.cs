@@ -12,7 +12,7 @@ namespace Jalletro
 	{
 		const int sPoints = 2000;
 		const int sShieldPoints = 10;
-		const float sMaxSpeed = 200.0f;
+		const float sAcceleration = 200.0f;
 
 		BlackHoleShip mShip;
 
@@ -80,7 +80,7 @@ namespace Jalletro
 				moveDir.Normalize();
 			// moveDir is an acceleration of 200 units per second squared, not a speed cap, so
 			// speed keeps growing while steering one way.
-			moveDir *= sMaxSpeed;
+			moveDir *= sAcceleration;
 
 			// Compute acceleration
 			mSpeed += moveDir * elaspedTime;

@@ -19,7 +19,7 @@ namespace Jalletro
         Vector2 mTarget;
         Vector2 mMoveDir;
         const float sMaxSpeed = 200.0f;
-        const float sMoveSpeed = 220.0f;
+        const float sAcceleration = 220.0f;
 
         public CircleEnemy(World world)
             : base(world)
@@ -39,19 +39,19 @@ namespace Jalletro
         {
             if (Position.X < targetPos.X)
             {
-                mMoveDir.X += sMoveSpeed * elapsedTime;
+                mMoveDir.X += sAcceleration * elapsedTime;
             }
             if (Position.X > targetPos.X)
             {
-                mMoveDir.X -= sMoveSpeed * elapsedTime;
+                mMoveDir.X -= sAcceleration * elapsedTime;
             }
             if (Position.Y < targetPos.Y)
             {
-                mMoveDir.Y += sMoveSpeed * elapsedTime;
+                mMoveDir.Y += sAcceleration * elapsedTime;
             }
             if (Position.Y > targetPos.Y)
             {
-                mMoveDir.Y -= sMoveSpeed * elapsedTime;
+                mMoveDir.Y -= sAcceleration * elapsedTime;
             }
             mMoveDir.X = System.Math.Max(System.Math.Min(mMoveDir.X, sMaxSpeed), -sMaxSpeed);
             mMoveDir.Y = System.Math.Max(System.Math.Min(mMoveDir.Y, sMaxSpeed), -sMaxSpeed);

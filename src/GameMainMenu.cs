@@ -123,9 +123,9 @@ namespace Jalletro
                 // are deferred, so counts lag a frame and one extra may be added.
                 if (mWorld.GetEntityCount(LineEnemy._GetEntityType()) < 2)
                 {
-                    Entity normal = new LineEnemy(mWorld);
-                    normal.Position = mWorld.GetRandomBoundPosDet(40.0f);
-                    mWorld.AddEntityDeferred(normal);
+                    Entity line = new LineEnemy(mWorld);
+                    line.Position = mWorld.GetRandomBoundPosDet(40.0f);
+                    mWorld.AddEntityDeferred(line);
                 }
 
                 if (mWorld.GetEntityCount(NormalEnemy._GetEntityType()) < 5)
@@ -161,15 +161,15 @@ namespace Jalletro
                 // every idle frame while in trial mode.
                 if (Guide.IsTrialMode == true)
                 {
-                    bool override_on = false;
+                    bool hasUnlockOption = false;
                     foreach (Option op in mMenuList)
                     {
                         if (op.mTransition == Transition.UnlockGame)
                         {
-                            override_on = true;
+                            hasUnlockOption = true;
                         }
                     }
-                    if (override_on == false)
+                    if (hasUnlockOption == false)
                     {
                         mMenuList.Add(new Option("Unlock Fullgame", Transition.UnlockGame));
                     }

@@ -177,13 +177,13 @@ namespace Jalletro
           float A_PointY = pointA.Y;
           float B_PointX = pointB.X;
           float B_PointY = pointB.Y;
-          float A_C_PointX = pointC.X;
-          float A_C_PointY = pointC.Y;
+          float C_PointX = pointC.X;
+          float C_PointY = pointC.Y;
 
           float AB_Dist = ((B_PointX - A_PointX)*(B_PointX - A_PointX) + (B_PointY - A_PointY)*(B_PointY - A_PointY));
           if (AB_Dist != 0)
           {
-              float numerator1 = (pointC.X - A_PointX)*(B_PointX - A_PointX) + (A_C_PointY - A_PointY)*(B_PointY - A_PointY);
+              float numerator1 = (C_PointX - A_PointX)*(B_PointX - A_PointX) + (C_PointY - A_PointY)*(B_PointY - A_PointY);
               float u = numerator1/AB_Dist;
               if (u < 0)
               {

@@ -42,9 +42,9 @@ namespace Jalletro
 		{
 			// The projection spans from -5% to 105% of the virtual resolution, e.g. X from -42.6
 			// to 894.6 and Y from -24 to 504.
-			float halfWidth  = -mScreenResolution.X*safePercent;
+			float leftWidth  = -mScreenResolution.X*safePercent;
 			float rightWidth =  mScreenResolution.X + mScreenResolution.X*safePercent;
-			float halfHeight = -mScreenResolution.Y*safePercent;
+			float topHeight = -mScreenResolution.Y*safePercent;
             float bottomHeight = mScreenResolution.Y + mScreenResolution.Y*safePercent;
 
 			mQuadVertexDecl = new VertexDeclaration( 
@@ -58,7 +58,7 @@ namespace Jalletro
 			// Bottom is passed before top so Y grows downward, matching screen and sprite
 			// coordinates.
 			mBasicEffect.Parameters["Projection"].SetValue(Matrix.CreateOrthographicOffCenter(
-				halfWidth, rightWidth, bottomHeight, halfHeight, 0.0f, 700.0f));
+				leftWidth, rightWidth, bottomHeight, topHeight, 0.0f, 700.0f));
 			
 			mBasicEffect.CurrentTechnique = mBasicEffect.Techniques["Technique1"];
 		

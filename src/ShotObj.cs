@@ -86,11 +86,11 @@ namespace Jalletro
 
 				for (j = 0; j < numToDraw - 1; j++)
 				{
-					Vector2 useMe = mPointHistory[curIdx];
+					Vector2 point = mPointHistory[curIdx];
 
-					GfxEffects.DrawLineBolt( gfxMan, prevPoint, useMe, mLineWidth, new Color(0,0,0,alpha), mSegmentSpacing, mRandomRadius );
+					GfxEffects.DrawLineBolt( gfxMan, prevPoint, point, mLineWidth, new Color(0,0,0,alpha), mSegmentSpacing, mRandomRadius );
 
-					prevPoint = useMe;
+					prevPoint = point;
 					curIdx--;
 					if (curIdx < 0)
 						curIdx = sPointHistorySize-1;

@@ -134,8 +134,7 @@ namespace Jalletro
 
             if (mTaskStep == 0)
             {
-                // The shield task lasts ten seconds, because the task timer drains at 1 / speed
-                // per second.
+                // The shield task lasts ten seconds.
                 ResetTaskTimer(10);
                 mTaskStep = 1;
             }
@@ -430,11 +429,11 @@ namespace Jalletro
             return false;
         }
 
-        void ResetTaskTimer(float speed)
+        void ResetTaskTimer(float seconds)
         {
             mTaskTimer = 1.0f;
-            // The timer drains from 1 to 0, so a speed of 1.5 makes it run out after 1.5 seconds.
-            mTaskTimerSpeed = 1 / speed;
+            // The timer drains from 1 to 0 in the given number of seconds.
+            mTaskTimerSpeed = 1 / seconds;
         }
 
         bool TaskTimerComplete()
@@ -507,8 +506,8 @@ namespace Jalletro
                 gfxMan.DrawText("Great Job", new Vector2(425, ypos), color, size, true);
             }
 
-            float mLineBoltChunkSize = 15;
-            float mLineBoltVariance = 2;
+            float lineBoltChunkSize = 15;
+            float lineBoltVariance = 2;
 
             float timerFullSize = 720;
             float timerBorderSize = 5;
@@ -522,7 +521,7 @@ namespace Jalletro
 
             color = Color.Black;
 
-            GfxEffects.DrawLineBoltFixed(gfxMan, topLeft, topRight, timerBorderSize, color, mLineBoltChunkSize, mLineBoltVariance);
+            GfxEffects.DrawLineBoltFixed(gfxMan, topLeft, topRight, timerBorderSize, color, lineBoltChunkSize, lineBoltVariance);
             if (size2 > 0)
             {
                 mWorld.GfxMan.DrawText("Time", new Vector2(42, 5), Color.Black, 0.8f, false);
