@@ -32,12 +32,10 @@ namespace Jalletro
 		}
 		public override void Draw(GfxMan gfxMan)
 		{
-			Vector2 p1 = mP1;
-			Vector2 p2 = mP2;
 			// Reseeding with this object's seed keeps the bolt's shape stable between wiggle
 			// updates.
 			GfxEffects.DrawLineBoltBegin(mSeed);
-			GfxEffects.DrawLineBolt(gfxMan, p1, p2, mLineWidth, mColor, mSegmentSpacing, mRandomRadius);
+			GfxEffects.DrawLineBolt(gfxMan, mP1, mP2, mLineWidth, mColor, mSegmentSpacing, mRandomRadius);
 		}
 		public Vector2 P1
 		{

@@ -126,14 +126,13 @@ namespace Jalletro
         {
             mBGTexture.SetData(mPixelData);
 
-            SpriteBatch spriteBatch = mSpriteBatch;
             // Magenta is cleared first so any area the sprite does not cover stands out.
             mGraphics.GraphicsDevice.Clear(Color.Magenta);
             Rectangle screenRectangle = new Rectangle(mGraphics.GraphicsDevice.Viewport.X, mGraphics.GraphicsDevice.Viewport.Y, mGraphics.GraphicsDevice.Viewport.Width, mGraphics.GraphicsDevice.Viewport.Height);
 
-            spriteBatch.Begin();
-            spriteBatch.Draw(mBGTexture, screenRectangle, Color.White);
-            spriteBatch.End();
+            mSpriteBatch.Begin();
+            mSpriteBatch.Draw(mBGTexture, screenRectangle, Color.White);
+            mSpriteBatch.End();
 
             // The texture is unbound so it can be written by SetData in the next frame.
             mGraphics.GraphicsDevice.Textures[0] = null;

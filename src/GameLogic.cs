@@ -505,9 +505,7 @@ namespace Jalletro
 
         private int PlayerIndexToInt(PlayerIndex playerIndex)
         {
-            PlayerIndex tstPlayerIndex = playerIndex; 
-
-            switch (tstPlayerIndex)
+            switch (playerIndex)
             {
                 case PlayerIndex.One: return 0;
                 case PlayerIndex.Two: return 1;

@@ -271,7 +271,7 @@ namespace Jalletro
                     if (entity is NormalEnemy)
                     {
                         NormalEnemy ne = (NormalEnemy)entity;
-                        SmallShipObj sso = ne.GetShip() as SmallShipObj;
+                        SmallShipObj sso = ne.GetShip();
                         if (sso.IsExploding())
                         {
                             // While an enemy explodes the wobble grows: ExplodeSize 0 gives 10x,

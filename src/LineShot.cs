@@ -171,7 +171,7 @@ namespace Jalletro
 		/// <summary>
 		/// Static type name, so the type can be compared without an instance.
 		/// </summary>
-		public static new string _GetEntityType()
+		public static string _GetEntityType()
 		{
 			return "LineShot";
 		}

@@ -161,7 +161,7 @@ namespace Jalletro
 			return true;
 		}
 
-		public static new string _GetEntityType()
+		public static string _GetEntityType()
 		{
 			return "NormalEnemy";
 		}

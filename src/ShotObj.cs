@@ -56,13 +56,11 @@ namespace Jalletro
 
 		public override void Draw( GfxMan gfxMan )
 		{
-			Vector2 tipPos = mTipPos;
-
 			GfxEffects.DrawLineBoltBegin(mSeed);
 			// With under three samples, only a short stub at the tip is drawn.
 			if (mTotalPoints < 3)
 			{
-				GfxEffects.DrawLineBolt( gfxMan, tipPos, tipPos + new Vector2( 1, 1 ), mLineWidth, Color.Black, mSegmentSpacing, mRandomRadius );
+				GfxEffects.DrawLineBolt( gfxMan, mTipPos, mTipPos + new Vector2( 1, 1 ), mLineWidth, Color.Black, mSegmentSpacing, mRandomRadius );
 			}
 			else
 			{

@@ -74,7 +74,7 @@ namespace Jalletro
             float x = mPosition.X;
             float y = mPosition.Y;
             Vector2 p1 = new Vector2(x, y - mSize / 2f);
-            Vector2 p2 = new Vector2(x + mSize / 2f, y + mSize / 2f + 0);
+            Vector2 p2 = new Vector2(x + mSize / 2f, y + mSize / 2f);
             Vector2 p3 = new Vector2(x - mSize / 2f, y + mSize / 2f);
             // Each side is pushed outward in its own direction, so the triangle breaks apart as
             // mExplodeSize grows.

@@ -163,7 +163,7 @@ namespace Jalletro
 			return mShip.BoundingBox;
 		}
 
-		public static new string _GetEntityType()
+		public static string _GetEntityType()
 		{
 			return "TutorialLineShot";
 		}

@@ -156,7 +156,7 @@ namespace Jalletro
 
         public float GetTextOscValue(float scale)
         {
-            return (float)mTextOsc.GetValue() * scale;
+            return mTextOsc.GetValue() * scale;
         }
 
         public void PlaySong(Song song)
@@ -608,8 +608,8 @@ namespace Jalletro
         /// </summary>
         public Vector2 GetRandomBoundPosDet(float radius)
         {
-            float randomX = GameSys.Instance.GetRandomDetF(mBorderOffset + (float)radius, GetBounds().X - mBorderOffset - (float)radius);
-            float randomY = GameSys.Instance.GetRandomDetF(mBorderOffset + (float)radius, GetBounds().Y - mBorderOffset - (float)radius);
+            float randomX = GameSys.Instance.GetRandomDetF(mBorderOffset + radius, GetBounds().X - mBorderOffset - radius);
+            float randomY = GameSys.Instance.GetRandomDetF(mBorderOffset + radius, GetBounds().Y - mBorderOffset - radius);
             return new Vector2(randomX, randomY);
         }
 

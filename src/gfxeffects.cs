@@ -63,8 +63,8 @@ namespace Jalletro
             List<Vector2> points = new List<Vector2>();
             for (int i = 0; i < 360; i += 360 / segments)
             {
-                Vector2 circlePos = new Vector2((float)circleRadius * (float)Math.Sin((double)i * Math.PI / 180.0),
-                    (float)circleRadius * (float)Math.Cos((double)i * Math.PI / 180.0));
+                Vector2 circlePos = new Vector2(circleRadius * (float)Math.Sin(i * Math.PI / 180.0),
+                    circleRadius * (float)Math.Cos(i * Math.PI / 180.0));
                 points.Add(circlePos + circleCenter);
             }
             points.Add(points[0]);
@@ -147,7 +147,7 @@ namespace Jalletro
             // radius.
             float r = (float)(GameSys.Instance.GetRandomF() * Math.PI * 2);
 
-            Vector2 v = new Vector2((float)Math.Sin((double)r), (float)Math.Cos((double)r));
+            Vector2 v = new Vector2((float)Math.Sin(r), (float)Math.Cos(r));
 
             v = v * radius;
 
@@ -158,7 +158,7 @@ namespace Jalletro
         {
             // Scaling by 2π spreads the angle over a full turn. The length is exactly radius.
             float r = (float)(GameSys.Instance.GetRandomF() * Math.PI * 2);
-            Vector2 v = new Vector2((float)Math.Sin((double)r), (float)Math.Cos((double)r));
+            Vector2 v = new Vector2((float)Math.Sin(r), (float)Math.Cos(r));
 
             v = v * radius;
 

@@ -167,8 +167,7 @@ namespace Jalletro
                     float outside = 400.0f;
                     float dest = sDestX - outside;
 
-                    float destY = sDestY;
-                    offset = Vector2.Lerp(new Vector2(dest, destY), new Vector2(sDestX, sDestY), mBuildTime);
+                    offset = Vector2.Lerp(new Vector2(dest, sDestY), new Vector2(sDestX, sDestY), mBuildTime);
                 }
 
                 gfxMan.DrawText(mMenuList[i], new Vector2(offset.X, y + offset.Y), c, scale);
@@ -225,7 +224,7 @@ namespace Jalletro
                     for (int i = 0; i < group; ++i)
                         total += vd.Frequencies[i + group * g];
 
-                    float average = total / ((float)(group));
+                    float average = total / group;
                     groupaverage[g] = average;
                 }
 
@@ -347,13 +346,13 @@ namespace Jalletro
             switch (selection)
             {
                 case 1:
-                    lastlvl = (float) mWorld.MusicLevel;
+                    lastlvl = mWorld.MusicLevel;
                     mWorld.MusicLevel += adj;
                     mWorld.MusicLevel = Math.Max(Math.Min(mWorld.MusicLevel, 100), 0);
                     adjusted = !(mWorld.MusicLevel == lastlvl);
                     break;
                 case 2:
-                    lastlvl = (float) mWorld.SoundLevel;
+                    lastlvl = mWorld.SoundLevel;
                     mWorld.SoundLevel += adj;
                     mWorld.SoundLevel = Math.Max(Math.Min(mWorld.SoundLevel, 100), 0);
                     adjusted = !(mWorld.SoundLevel == lastlvl);
