@@ -226,7 +226,7 @@ namespace Jalletro
                             e.Position = mWorld.GetRandomEdgeBoundPosDet();
                             // Black holes are pulled in from the edge, while the other enemies
                             // stay at their edge spawn point.
-                            e.Position = mWorld.MoveInsideBorder(e.Position, sWaveTime);
+                            e.Position = mWorld.MoveInsideBorder(e.Position, 10.0f);
                             mWorld.AddEntity(e);
                         }
                     }
@@ -1056,7 +1056,7 @@ namespace Jalletro
             if (!mGameOver)
             {
                 mUserShip.Reset();
-                mUserShip.EnableShields(3.0f);
+                mUserShip.EnableShields(sShieldTime);
                 mUserShip.Position.X = mWorld.GetBounds().X / 2;
                 mUserShip.Position.Y = mWorld.GetBounds().Y / 2;
                 // Update(0) applies the reset position immediately, before the next frame draws.
@@ -1100,14 +1100,14 @@ namespace Jalletro
                     }
                 }
 
-                mUserShip.EnableShields(3.0f);
+                mUserShip.EnableShields(sShieldTime);
             }
             else
             {
                 if (mShields > 0)
                 {
                     mShields--;
-                    mUserShip.EnableShields(3.0f);
+                    mUserShip.EnableShields(sShieldTime);
                 }
             }
         }

@@ -101,7 +101,7 @@ namespace Jalletro
             if (mGameOver)
             {
                 y += 50;
-                gfxMan.DrawText("GameOver", new Vector2(mRight.X, y), c, sMoveSpeed, true);
+                gfxMan.DrawText("GameOver", new Vector2(mRight.X, y), c, 1.5f, true);
                 y += lineSpacing * 1.2f;
 
                 if (mTrialQuit)
