@@ -514,15 +514,15 @@ namespace Jalletro
 
             // mTaskTimer is between 0 and 1, so the bar shrinks from 720 units to nothing as the
             // timer runs down.
-            float size2 = timerFullSize * mTaskTimer;
+            float timerSize = timerFullSize * mTaskTimer;
 
             Vector2 topLeft = new Vector2(100,15);
-            Vector2 topRight = topLeft + new Vector2(size2,0);
+            Vector2 topRight = topLeft + new Vector2(timerSize,0);
 
             color = Color.Black;
 
             GfxEffects.DrawLineBoltFixed(gfxMan, topLeft, topRight, timerBorderSize, color, lineBoltChunkSize, lineBoltVariance);
-            if (size2 > 0)
+            if (timerSize > 0)
             {
                 mWorld.GfxMan.DrawText("Time", new Vector2(42, 5), Color.Black, 0.8f, false);
             }
